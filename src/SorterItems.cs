@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using UnityEngine.Advertisements;
 
 /// <summary>
 /// Shows the saved item image and spawns its prefab at pointForObject.
