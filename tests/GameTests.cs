@@ -69,11 +69,13 @@ public class GameTests
 		Assert.All (tags.Where (t => !t.player), t => Assert.NotEqual ("", t.charName.text));
 		var playerTag = Assert.Single (tags, t => t.player);
 		Assert.Equal (Hips (player).position + new Vector3 (0, 1.1f, 0), playerTag.transform.position);
+		var name = playerTag.charName.transform;
+		Assert.True (Vector3.Distance (name.forward, (Camera.main.transform.position - name.position).normalized) < 0.01f);
 
-		string name = AppInfo.Instance.PlayerName;
+		string playerName = AppInfo.Instance.PlayerName;
 		AppInfo.Instance.PlayerName = "Tester";
 		Assert.Equal ("Tester", playerTag.charName.text);
-		AppInfo.Instance.PlayerName = name;
+		AppInfo.Instance.PlayerName = playerName;
 	}
 
 	[Fact]
