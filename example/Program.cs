@@ -84,7 +84,7 @@ public static class Scenes
 		Make ("Point3", waypoints.transform, -4, 0, 4);
 		waypoints.variants = new[] { new Waypoints.Variants { randomMinWayPoints = 1, randomMaxWayPoints = 3 } };
 
-		s_balls = Loader ("Ball", null, "Ball");
+		s_balls = Loader ("Ball", "Ball");
 		for (int i = 0; i < 2; i++) {
 			var ball = Make ("Ball" + i, s_balls.transform);
 			ball.AddComponent<BallStat> ();
@@ -128,7 +128,7 @@ public static class Scenes
 		previews.itemObject = new[] { Make ("Preview0", prefabs.transform), Make ("Preview1", prefabs.transform) };
 		previews.pointForObject = Make ("PreviewPoint", menu.playerPanel.transform).transform;
 
-		var players = Loader ("Player", null, "Player", 0, 0, -5);
+		var players = Loader ("Player", "Player", 0, 0, -5);
 		players.gameObject.AddComponent<MainPlayer> ();
 		players.synhronizeStateObjects = new[] { portraits };
 		for (int i = 0; i < 2; i++) {
@@ -155,9 +155,9 @@ public static class Scenes
 		return zone.transform;
 	}
 
-	static ItemLoader Loader(string name, Transform parent, string nameItemGroup, float x = 0, float y = 0, float z = 0)
+	static ItemLoader Loader(string name, string nameItemGroup, float x = 0, float y = 0, float z = 0)
 	{
-		var loader = Make (name, parent, x, y, z).AddComponent<ItemLoader> ();
+		var loader = Make (name, null, x, y, z).AddComponent<ItemLoader> ();
 		loader.nameItemGroup = nameItemGroup;
 		loader.haveFirstItem = true;
 		loader.needSomeItem = true;
