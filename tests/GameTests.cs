@@ -218,7 +218,7 @@ public class GameTests
 		var bots = Object.FindObjectsOfType<ControlAI> ();
 		Assert.Equal (3, bots.Length);
 		Assert.All (bots, b => Assert.True (player == 0 || b.transform.GetSiblingIndex () != player));
-		var colors = bots.Select (b => b.GetComponentInChildren<ColorChange> ().currentColor).Distinct ();
+		var colors = bots.Select (b => b.gameObject.GetComponentInChildren<ColorChange> ().currentColor).Distinct ();
 		Assert.NotEqual (PlayerPrefs.GetInt ("Color"), Assert.Single (colors));
 
 		var hats = Object.FindObjectsOfType<ItemLoader> ().Where (l => l.isRandomLoad)
