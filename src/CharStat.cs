@@ -151,6 +151,10 @@ public class CharStat : MonoBehaviour{
 	}
 
 	void OnEnable(){
+		// Start runs once, so a tag given back in OnDisable is taken again here.
+		if (m_charUI) {
+			m_charUI = PoolCharUI.instance.GetCharUI (this.transform);
+		}
 		m_GameController.OnStartGame.AddListener (OnStartGame);
 	}
 
@@ -255,13 +259,14 @@ public class CharStat : MonoBehaviour{
 		}
 
 		foreach (var coll in ragdollColliders) {
-			if (!coll.enabled) {
+			// The main collider appears in ragdollColliders, so it is skipped and stays off.
+			if (!coll.enabled && mainCollider != coll) {
 				coll.enabled = true;
 			}
 		}
 
 		foreach (var rb in ragdollRB) {
-			if (rb.isKinematic) {
+			if (rb.isKinematic && mainRB != rb) {
 				rb.isKinematic = false;
 			}
 		}

@@ -62,6 +62,8 @@ public class ItemLoader : MonoBehaviour
     }
     void Awake()
     {
+        // Awake runs before OnLevelWasLoaded, so a new level's stale picks are cleared here first.
+        OnLevelWasLoaded(gameObject.scene.buildIndex);
         // Everything starts hidden so only the chosen child is active afterwards.
         DeactiveAll();
         if (isRandomLoad)
@@ -71,7 +73,8 @@ public class ItemLoader : MonoBehaviour
                 var index = GetIndexMyGroupe();
                 if (index != -1)
                 {
-                    transform.GetChild(index).gameObject.SetActive(true);
+                    m_currentItem = transform.GetChild(index).gameObject;
+                    m_currentItem.SetActive(true);
                 }
             }
             else
@@ -82,7 +85,8 @@ public class ItemLoader : MonoBehaviour
                 AddGroupe(newIndex);
                 if (newIndex != -1)
                 {
-                    transform.GetChild(newIndex).gameObject.SetActive(true);
+                    m_currentItem = transform.GetChild(newIndex).gameObject;
+                    m_currentItem.SetActive(true);
                 }
             }
         }

@@ -24,9 +24,7 @@ public class PoolObjects : MonoBehaviour
     }
     public virtual void RemoveObject(GameObject go)
     {
-        // Removed objects leave the list and are never reused; the next AddObject instantiates
-        // again.
-        listGOs.Remove(go);
+        // Removed objects stay in the list, inactive, for the next AddObject to reuse.
         go.SetActive(false);
     }
     GameObject GetObject(bool stateVisible)

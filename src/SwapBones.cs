@@ -40,6 +40,8 @@ public class SwapBones : MonoBehaviour {
 	}
 
 	void FillBipCache(Transform transfromBase){
+		// Emptied first, so the remap can run again from the context menu.
+		bipCache.Clear();
 		Transform[] transforms = transfromBase.GetComponentsInChildren<Transform>();
 		foreach(Transform tr in transforms)
 		{

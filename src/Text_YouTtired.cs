@@ -12,8 +12,12 @@ public class Text_YouTtired : MonoBehaviour
     {
         if (!m_charStat)
         {
-            // Retried every frame until the main player has a CharStat.
-            m_charStat = MainPlayer.instance.GetMainPlayer().GetComponent<CharStat>();
+            // Retried every frame until the loader shows a main player with a CharStat.
+            var mainPlayer = MainPlayer.instance.GetMainPlayer();
+            if (mainPlayer)
+            {
+                m_charStat = mainPlayer.GetComponent<CharStat>();
+            }
         }
         else
         {

@@ -94,7 +94,8 @@ public class VKMain : MonoBehaviour {
     
     private void onLogin()
     {
-        // Runs on every login, so each login adds one more LoggedOut subscription.
+        // Runs on every login; the handler is removed first so it is subscribed once.
+        VkApi.VkApiInstance.LoggedOut -= onLogout;
         VkApi.VkApiInstance.LoggedOut += onLogout;
         // Logs in again when the current token's remaining validity is below 120.
         if (VKToken.TokenValidFor() < 120)
@@ -105,6 +106,13 @@ public class VKMain : MonoBehaviour {
     
     void onLogout()
     {
+    }
+
+    void OnDestroy()
+    {
+        // The API object outlives this scene, so its events let go of this component.
+        VkApi.VkApiInstance.LoggedIn -= onLogin;
+        VkApi.VkApiInstance.LoggedOut -= onLogout;
     }
 
     private void onGetUserInfo(VKRequest arg1)
@@ -142,9 +150,10 @@ public class VKMain : MonoBehaviour {
         
         List<object> Listvobjs = (List<object>)innerDict["items"];
         
+        // Each call starts the list again, so it holds this answer's friends alone.
+        friends.Clear();
         foreach (object obj_res in Listvobjs) 
         {
-            // friends is never cleared here, so each call appends to earlier results.
             friends.Add(VKUser.Deserialize(obj_res));
         }
 

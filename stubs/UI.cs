@@ -48,10 +48,16 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.SceneManagement
 {
+	public struct Scene
+	{
+		public int buildIndex;
+	}
+
 	public static class SceneManager
 	{
 		static List<(string name, System.Action build)> s_scenes = new List<(string, System.Action)>();
 		internal static bool s_loading;
+		internal static int s_index = -1;
 
 		/// <summary>The start registers each scene with the code that builds it, in place of a scene file.</summary>
 		public static void Register(string name, System.Action build)
@@ -72,6 +78,7 @@ namespace UnityEngine.SceneManagement
 			foreach (var go in GameObject.s_all.Where(g => g.transform.parent == null).ToArray())
 				Player.DestroyNow(go);
 			s_loading = true;
+			s_index = index;
 			s_scenes[index].build();
 			s_loading = false;
 			foreach (var go in GameObject.s_all.Where(g => g.transform.parent == null).ToArray())

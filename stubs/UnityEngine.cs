@@ -50,6 +50,7 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public Transform transform { get; }
 		public GameObject gameObject => this;
+		public Scene scene { get; } = new Scene { buildIndex = SceneManager.s_index };
 
 		public GameObject(string name)
 		{

@@ -225,6 +225,14 @@ public class GameTests
 			.Select (l => l.GetComponentsInChildren<Transform> ().Skip (1).FirstOrDefault ()?.name);
 		Assert.Equal (2, hats.Count ());
 		Assert.Single (hats.Distinct ());
+		// A new group picks again, until a hat is shown; the shown hat is the loader's current item.
+		var hatLoader = Object.FindObjectsOfType<ItemLoader> ().First (l => l.isRandomLoad);
+		ItemLoader copy;
+		do {
+			hatLoader.nameItemGroup += "+";
+			copy = Object.Instantiate (hatLoader.gameObject).GetComponent<ItemLoader> ();
+		} while (copy.GetComponentsInChildren<Transform> ().Length == 1);
+		Assert.Equal (copy.GetComponentsInChildren<Transform> ()[1].gameObject, copy.GetCurretnItem ());
 
 		var jacket = MainPlayer.instance.GetMainPlayer ().GetComponentsInChildren<SkinnedMeshRenderer> ()[1];
 		Assert.Equal (Hips (jacket.transform.parent), jacket.rootBone);
@@ -262,6 +270,11 @@ public class GameTests
 		Assert.Equal (preview, Object.FindObjectOfType<SorterItems> ().currentImage);
 		Run ("click Menu ToMainMenu");
 		Assert.True (GameObject.Find ("MainPanel") && !GameObject.Find ("PlayerPanelUI"));
+
+		// A character shown again takes its tag back.
+		Run ("click Player NextItem", "frames 1", "click Player NextItem", "frames 1");
+		var hips = Hips (MainPlayer.instance.GetMainPlayer ().transform);
+		Assert.Contains (Object.FindObjectsOfType<CharUI> (), t => t.GetComponent<FollowTarget> ().target == hips);
 	}
 
 	[Fact]
@@ -314,6 +327,9 @@ public class GameTests
 		Assert.Equal (3, cards.Select (c => c.t.text).Distinct ().Count ());
 		Assert.All (cards, c => Assert.Equal (c.friend.first_name + " " + c.friend.last_name, c.t.text));
 		Assert.All (cards, c => Assert.True (c.photo.texture.width == 200 && c.photo.texture.height == 200));
+
+		Assert.DoesNotContain ("Exception", Run ("click VKMain Get3FriendsDataFromVk"));
+		Assert.Equal (3, Object.FindObjectOfType<VKMain> ().friends.Count);
 	}
 
 	[Fact]
