@@ -16,7 +16,7 @@ public class PoolObjects : MonoBehaviour
             goIn.SetActive(true);
             return goIn;
         }
-        GameObject createGames = Instantiate(goPrefab) as GameObject;
+        GameObject createGames = Instantiate(goPrefab);
         listGOs.Add(createGames);
         createGames.SetActive(true);
         createGames.transform.SetParent(transform);

@@ -23,7 +23,7 @@ public class ResetParameters : MonoBehaviour
 		startPosition = this.transform.position;
 		startEulerAngles = this.transform.eulerAngles;
 		Rigidbody rb = this.gameObject.GetComponent<Rigidbody>();
-		if ((bool)rb)
+		if (rb)
 		{
 			lastKinematick = rb.isKinematic;
 			lastUseGravity = rb.useGravity;
@@ -33,13 +33,13 @@ public class ResetParameters : MonoBehaviour
 
     public void ResetLocalPositionAndRotation()
     {
-        if((bool)transform)
+        if(transform)
         {
             transform.parent = lastParent;
             this.transform.position = startPosition;
             this.transform.eulerAngles = startEulerAngles;
             Rigidbody rb = this.gameObject.GetComponent<Rigidbody>();
-            if ((bool)rb)
+            if (rb)
             {
                 // Velocity is zeroed so the object does not keep moving after it is placed back.
                 rb.velocity = new Vector3(0,0,0);
@@ -52,7 +52,7 @@ public class ResetParameters : MonoBehaviour
     {
         foreach (var item in listReset)
         {
-            if((bool)item)
+            if(item)
             item.ResetLocalPositionAndRotation();
         }
     }

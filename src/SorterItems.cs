@@ -75,7 +75,7 @@ public class SorterItems : MonoBehaviour
 			// Only one spawned preview exists at a time.
 			Destroy(currentItem);
 		}
-		GameObject createGames = Instantiate(itemObject[_counter], pointForObject.position, pointForObject.rotation) as GameObject;
+		GameObject createGames = Instantiate(itemObject[_counter], pointForObject.position, pointForObject.rotation);
 		// Parented to the point so it moves with it.
 		createGames.transform.SetParent(pointForObject);
 		currentItem = createGames;

@@ -131,7 +131,7 @@ public class VKMain : MonoBehaviour {
     public void Get3FriendsDataFromVk()
     {
         // count=3 asks for at most three friends, each with a photo_200 URL.
-        VKRequest request = new VKRequest(){url = "friends.get?user_id="+VkApi.CurrentToken.user_id+"&count=3&fields=photo_200", CallBackFunction = new System.Action<VKRequest>(OnGet5FriendsCompleted)};
+        VKRequest request = new VKRequest(){url = "friends.get?user_id="+VkApi.CurrentToken.user_id+"&count=3&fields=photo_200", CallBackFunction = OnGet5FriendsCompleted};
         VkApi.VkApiInstance.Call(request);
     }
     
