@@ -136,9 +136,8 @@ public class ControlAI : MonoBehaviour
 	{
 		navAgent.SetDestination (m_targetBall.transform.position);
 
-		bool valuePuch = isCloseDistance;
 		// Punch input is sent only when within 1.3 m of the ball, that is, of its carrier.
-		m_playerMove.Move (navAgent.desiredVelocity, false, false, valuePuch);
+		m_playerMove.Move (navAgent.desiredVelocity, false, false, isCloseDistance);
 	}
 
 	void ThrowBallOrGetBall(){

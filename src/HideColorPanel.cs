@@ -6,7 +6,6 @@ public class HideColorPanel : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		// The colour panel is shown only while the first character is active.
-		bool state = goCharFirst.activeSelf;
-		goColorPanel.SetActive(state);
+		goColorPanel.SetActive(goCharFirst.activeSelf);
 	}
 }

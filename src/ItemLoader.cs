@@ -14,8 +14,8 @@ public class ItemLoader : MonoBehaviour
     private GameObject m_currentItem;
     [System.Serializable]
     public class OnChangeItem : UnityEngine.Events.UnityEvent<int> { }
-    public ItemLoader.OnChangeItem onChangeItem;
-    public UnityEngine.GameObject[] synhronizeStateObjects;
+    public OnChangeItem onChangeItem;
+    public GameObject[] synhronizeStateObjects;
     public class GroupeData
     {
         /// <summary>
@@ -129,7 +129,7 @@ public class ItemLoader : MonoBehaviour
         if (indexG >= 0)
         {
             m_currentItem = transform.GetChild(indexG).gameObject;
-            m_currentItem.gameObject.SetActive(true);
+            m_currentItem.SetActive(true);
             if (resetLocalPosition)
             {
                 m_currentItem.transform.localPosition = Vector3.zero;
@@ -137,26 +137,22 @@ public class ItemLoader : MonoBehaviour
             // Each synchronized object shows its child with the same sibling index as the chosen
             // item.
             foreach (var item in synhronizeStateObjects)
-            {	
-		var t = item.transform;
-		int c = t.childCount;
-		for( int i = 0; i < c; i++)
-		{
-			t.GetChild(i).gameObject.SetActive(i == indexG);
-		}
+            {
+                for (int i = 0; i < item.transform.childCount; i++)
+                {
+                    item.transform.GetChild(i).gameObject.SetActive(i == indexG);
+                }
             }
         }
         else
         {
             m_currentItem = null;
             foreach (var item in synhronizeStateObjects)
-            {	
-		var t = item.transform;
-		int c = t.childCount;
-		for( int i = 0; i < c; i++)
-		{
-			t.GetChild(i).gameObject.SetActive(false);
-		}
+            {
+                for (int i = 0; i < item.transform.childCount; i++)
+                {
+                    item.transform.GetChild(i).gameObject.SetActive(false);
+                }
             }
 
         }
@@ -225,14 +221,14 @@ public class ItemLoader : MonoBehaviour
         int myCount = transform.childCount;
         for (int i = 0; i < myCount; i++)
         {
-            transform.transform.GetChild(i).gameObject.SetActive(false);
+            transform.GetChild(i).gameObject.SetActive(false);
         }
         foreach (var item in synhronizeStateObjects)
         {
             int rCount = item.transform.childCount;
             for (int i = 0; i < rCount; i++)
             {
-                item.transform.transform.GetChild(i).gameObject.SetActive(false);
+                item.transform.GetChild(i).gameObject.SetActive(false);
             }
         }
     }

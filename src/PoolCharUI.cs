@@ -15,14 +15,13 @@ public class PoolCharUI : PoolObjects
     {
         var goCharUI = AddObject();
         // The owner needs a humanoid Animator; otherwise GetBoneTransform gives no hips bone.
-        goCharUI.GetComponent<FollowTarget>().target = trOwner.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Hips).transform;
+        goCharUI.GetComponent<FollowTarget>().target = trOwner.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Hips);
         bool isPlayer = trOwner.gameObject.CompareTag(tagPlayer);
         goCharUI.GetComponentInChildren<CharUI>().player = isPlayer;
         return goCharUI.GetComponent<CharUI>();
     }
     public void RemoveCharUI(CharUI charUI)
     {
-        var goCharUI = charUI.gameObject;
-        RemoveObject(goCharUI);
+        RemoveObject(charUI.gameObject);
     }
 }

@@ -49,7 +49,6 @@ namespace UnityEngine
 		bool m_active = true;
 		public string tag = "Untagged";
 		public Transform transform { get; }
-		public GameObject gameObject => this;
 		public Scene scene { get; } = new Scene { buildIndex = SceneManager.s_index };
 
 		public GameObject(string name)
