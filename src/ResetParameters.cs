@@ -42,7 +42,7 @@ public class ResetParameters : MonoBehaviour
             if (rb)
             {
                 // Velocity is zeroed so the object does not keep moving after it is placed back.
-                rb.velocity = new Vector3(0,0,0);
+                rb.velocity = Vector3.zero;
                 rb.isKinematic = lastKinematick;
                 rb.useGravity = lastUseGravity;
             }
