@@ -7,8 +7,8 @@ public class TeamBotSetup : MonoBehaviour
     {
         // Gives the bot team a character other than the player's, where possible.
         int indexPlayer = MainPlayer.instance.GetMainPlayer().transform.GetSiblingIndex();
-		var randChild = transform.GetChild(0).childCount;
-		int rand = Random.Range (0, randChild );
+		var countCharacters = transform.GetChild(0).childCount;
+		int rand = Random.Range (0, countCharacters );
 
 		// When both are 0 the reroll is skipped, so bots may match the player here.
 		if(indexPlayer == 0 && rand == 0){
@@ -16,7 +16,7 @@ public class TeamBotSetup : MonoBehaviour
 		}else{
 			// Loops without end if there is only one choice and it equals the player's index.
 			while(indexPlayer == rand ){
-				rand = Random.Range (0, randChild);
+				rand = Random.Range (0, countCharacters);
 			}
 		}
 

@@ -131,11 +131,11 @@ public class VKMain : MonoBehaviour {
     public void Get3FriendsDataFromVk()
     {
         // count=3 asks for at most three friends, each with a photo_200 URL.
-        VKRequest request = new VKRequest(){url = "friends.get?user_id="+VkApi.CurrentToken.user_id+"&count=3&fields=photo_200", CallBackFunction = OnGet5FriendsCompleted};
+        VKRequest request = new VKRequest(){url = "friends.get?user_id="+VkApi.CurrentToken.user_id+"&count=3&fields=photo_200", CallBackFunction = OnGet3FriendsCompleted};
         VkApi.VkApiInstance.Call(request);
     }
     
-    void OnGet5FriendsCompleted(VKRequest arg1)
+    void OnGet3FriendsCompleted(VKRequest arg1)
     {
         if (arg1.error != null)
         { 
@@ -148,11 +148,11 @@ public class VKMain : MonoBehaviour {
         // throw.
         Dictionary<string, object> innerDict = (Dictionary<string, object>)json["response"];
         
-        List<object> Listvobjs = (List<object>)innerDict["items"];
+        List<object> items = (List<object>)innerDict["items"];
         
         // Each call starts the list again, so it holds this answer's friends alone.
         friends.Clear();
-        foreach (object obj_res in Listvobjs) 
+        foreach (object obj_res in items) 
         {
             friends.Add(VKUser.Deserialize(obj_res));
         }
@@ -161,17 +161,17 @@ public class VKMain : MonoBehaviour {
         for (int i = 0; i < friends.Count; i++)
         {
             FriendManager[] Managers = FindObjectsOfType<FriendManager>();
-            System.Action<DownloadRequest> t = delegate(DownloadRequest downloadRequest)
+            System.Action<DownloadRequest> onDownloaded = delegate(DownloadRequest downloadRequest)
             {
                 // The download finishes after the loop, so the target manager travels in
                 // CustomData rather than through i.
-                FriendManager m = (FriendManager) downloadRequest.CustomData[0];
-                m.setUpImage(downloadRequest.DownloadResult.texture);
+                FriendManager manager = (FriendManager) downloadRequest.CustomData[0];
+                manager.setUpImage(downloadRequest.DownloadResult.texture);
             };
             Managers[i].t.text = friends[i].first_name + " " + friends[i].last_name;
             Managers[i].friend = friends[i];
             
-            DownloadRequest req = new DownloadRequest() { url = friends[i].photo_200, onFinished = t, CustomData = new object[] { Managers[i] } };
+            DownloadRequest req = new DownloadRequest() { url = friends[i].photo_200, onFinished = onDownloaded, CustomData = new object[] { Managers[i] } };
             d.download(req);
         }
     }
