@@ -7,8 +7,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job, through the start's scenes and typed commands as the program runs them, then the
-/// rules the jobs rest on.
+/// One test per feature, through the start's scenes and typed commands as the program runs them,
+/// then the rules the features rest on.
 /// </summary>
 public class GameTests
 {
